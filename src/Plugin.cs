@@ -80,8 +80,13 @@ namespace RailwayStation
             // CanIExecuteIt accepts.
             string temp = command.Remove(0, "火车换乘：".Length);
 
-            // At least two non-empty names are needed, or ArrayCity[1] throws.
-            string[] ArrayCity = temp.Split(new string[] { "-", "-" }, StringSplitOptions.RemoveEmptyEntries);
+            // The stations are split at a half- or full-width dash. With fewer than two, the
+            // command's form is sent back.
+            string[] ArrayCity = temp.Split(new string[] { "-", "－" }, StringSplitOptions.RemoveEmptyEntries);
+            if (ArrayCity.Length < 2)
+            {
+                return SupportCommand()[0];
+            }
 
             // The station names are URL-encoded as GB2312, and the reply is decoded the same way.
             string url = string.Format(railwayUrl, HttpUtility.UrlEncode(ArrayCity[0], Encoding.GetEncoding("gb2312")),
