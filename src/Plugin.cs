@@ -105,13 +105,12 @@ namespace RailwayStation
 
         private string RegexTrainLine(string oldHtml)
         {
-            string value = oldHtml;
             StringBuilder sb = new StringBuilder();
             string pattern = "<@ bgcolor=\"#ffffff\" onMouseOver=\"this.bgColor='#eeeeee';\" onMouseOut=\"this.bgColor='#ffffff';\">(?<key>[^@]*)</@>";
             // Every "tr" is turned into "@" so that [^@]* stops at the end of one table row. This
             // also changes any "tr" inside attributes or text, and the pattern is written to match
             // the rewritten markup.
-            MatchCollection mc = Regex.Matches(value.Replace("tr", "@"), pattern);
+            MatchCollection mc = Regex.Matches(oldHtml.Replace("tr", "@"), pattern);
             if (mc == null || mc.Count == 0)
             {
                 sb.Append("您查询的两站之间没有直达线路,请考虑从中转站换乘");
