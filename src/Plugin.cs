@@ -78,11 +78,11 @@ namespace RailwayStation
         {
             // Five characters are dropped, the same length as the "火车换乘:" prefix that
             // CanIExecuteIt accepts.
-            string temp = command.Remove(0, "火车换乘：".Length);
+            string route = command.Remove(0, "火车换乘：".Length);
 
             // The stations are split at a half- or full-width dash. With fewer than two, the
             // command's form is sent back.
-            string[] ArrayCity = temp.Split(new string[] { "-", "－" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] ArrayCity = route.Split(new string[] { "-", "－" }, StringSplitOptions.RemoveEmptyEntries);
             if (ArrayCity.Length < 2)
             {
                 return SupportCommand()[0];
@@ -116,16 +116,16 @@ namespace RailwayStation
                 sb.Append("您查询的两站之间没有直达线路,请考虑从中转站换乘");
                 return sb.Replace("硬座票价-", "无硬座").ToString();
             }
-            string temp2 = "<td align=\"center\"(.)*>(?<key>[^>]*)</td>";
+            string cellPattern = "<td align=\"center\"(.)*>(?<key>[^>]*)</td>";
             for (int i = 0; i < mc.Count; i++)
             {
                 if (mc[i] != null)
                 {
-                    string tempSearch = Regex.Replace(Regex.Replace(mc[i].Groups["key"].Value, "<a (^<)*>", ""), "</a>", "");
-                    MatchCollection tempResult = Regex.Matches(tempSearch, temp2);
+                    string row = Regex.Replace(Regex.Replace(mc[i].Groups["key"].Value, "<a (^<)*>", ""), "</a>", "");
+                    MatchCollection cells = Regex.Matches(row, cellPattern);
                     // Only rows with exactly 12 centred cells are read as trains. The first row of
                     // any other shape ends the loop with the change-trains advice.
-                    if (tempResult.Count == 12)
+                    if (cells.Count == 12)
                     {
                         if (i == 0)
                         {
@@ -134,10 +134,10 @@ namespace RailwayStation
                         // Cells are taken out of order: cell 0 is the number, cells 1 and 3 are
                         // the route ends, cell 2 is the departure time, cell 4 is the arrival time
                         // and cell 7 is the hard-seat fare.
-                        sb.Append(string.Format(format, tempResult[0].Groups["key"].Value,
-                            tempResult[1].Groups["key"].Value, tempResult[3].Groups["key"].Value,
-                            tempResult[2].Groups["key"].Value, tempResult[4].Groups["key"].Value,
-                            tempResult[7].Groups["key"].Value));
+                        sb.Append(string.Format(format, cells[0].Groups["key"].Value,
+                            cells[1].Groups["key"].Value, cells[3].Groups["key"].Value,
+                            cells[2].Groups["key"].Value, cells[4].Groups["key"].Value,
+                            cells[7].Groups["key"].Value));
                         // The separator goes between entries but not after the last match.
                         if (i < (mc.Count - 1))
                         {
